@@ -113,11 +113,11 @@ public static class Scenes {
 		game.Score.gameObject.AddComponent<Animator>();
 		game.HighScore = Label("HighScore", ui);
 		game.tutorial = Make("Tutorial", ui, false);
-		game.tutorialtext = Label("TutorialText", game.tutorial);
-		game.tutorialtext.text = "Tap";
 		Button("killTutorial", g, game.tutorial);
 		game.tap = Button("tap", g, ui, "TimeScale");
 		game.tap.SetActive(false);
+		game.tutorialtext = Label("TutorialText", game.tap);
+		game.tutorialtext.text = "Tap";
 		game.tutWalls = new List<GameObject>();
 		for (int i = 0; i < 3; i++) {
 			var tutWall = Make("TutorialWall", null, false);
