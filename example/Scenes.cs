@@ -38,7 +38,7 @@ public static class Scenes {
 		menu.HighScoreMenu = Label("HighScore", menu.MainLayout).gameObject;
 		foreach (var name in new[] { "StartGame", "Settings", "Facebook", "More", "Story", "PremiumPressed" })
 			Button(name, m, menu.MainLayout);
-		Make("Lives", menu.MainLayout).AddComponent<LifeScript>().life = Label("Life", menu.MainLayout);
+		Lives(menu.MainLayout);
 
 		menu.SettingsUI = Make("SettingsUI", ui);
 		menu.SettingsParent = Tween("SettingsParent", menu.SettingsUI);
@@ -154,15 +154,15 @@ public static class Scenes {
 
 	static void Restart () {
 		var ui = Make("UI");
-		var set = Make("Scores", ui).AddComponent<SetHighscore>();
+		var set = ui.AddComponent<SetHighscore>();
 		set.HighScore = Label("HighScore", ui);
 		set.score = Label("Score", ui);
 		set.newHighscore = Make("NewHighscore", ui, false);
-		Button("Play", Make("Restart", ui).AddComponent<Restart>().gameObject, ui);
-		Button("Home", Make("BackToMainMenu", ui).AddComponent<BackToMainMenu>().gameObject, ui);
-		Button("FBPost", Make("Post", ui).AddComponent<Post>().gameObject, ui);
+		Button("Play", null, ui).AddComponent<Restart>();
+		Button("Home", null, ui).AddComponent<BackToMainMenu>();
+		Button("FBPost", null, ui).AddComponent<Post>();
 		Make("Friends").AddComponent<GetFriends>();
-		Make("Lives", ui).AddComponent<LifeScript>().life = Label("Life", ui);
+		Lives(ui);
 		var ads = Make("Ads", ui);
 		ads.AddComponent<AdScript>();
 		for (int i = 1; i <= 3; i++) {
@@ -178,6 +178,11 @@ public static class Scenes {
 			go.transform.parent = parent.transform;
 		go.SetActive(active);
 		return go;
+	}
+
+	static void Lives (GameObject parent) {
+		var life = Label("Life", parent);
+		life.gameObject.AddComponent<LifeScript>().life = life;
 	}
 
 	static GameObject Tween (string name, GameObject parent) {

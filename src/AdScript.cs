@@ -33,4 +33,10 @@ public class AdScript : MonoBehaviour {
 	void OpenStore(){
 		Application.OpenURL ("https://play.google.com/store/apps/developer?id=Example+Studio");
 	}
+
+	// The ad's close button: hides the ad and lets time run again.
+	void CloseAd(){
+		Ads[choice].SetActive(false);
+		Time.timeScale = 1;
+	}
 }
