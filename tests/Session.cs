@@ -45,18 +45,24 @@ public class Session {
 		return s;
 	}
 
-	public static Session FacebookGraph (int userScore, string picture = "blank.png") {
+	// The shipped graph with the user's score and picture and the first friend's score set.
+	public static Session FacebookGraph (int userScore, string picture, int friendScore, params string[] saved) {
 		string graph = Path.GetTempFileName();
 		File.WriteAllText(graph, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "facebook.json"))
 			.Replace("\"score\": 12, \"picture\": \"blank.png\"", "\"score\": " + userScore + ", \"picture\": \"" + picture + "\"")
+			.Replace("\"score\": 7", "\"score\": " + friendScore)
 			.Replace("blank.png", Path.Combine(AppContext.BaseDirectory, "blank.png")));
-		return new Session(null, graph);
+		return new Session(null, graph, saved.Append("Tutorial=2").ToArray());
 	}
 
 	// Turns the cluster to each coming wall, as a player would, until the score is reached.
 	public void PlayTo (int score) {
+		Play(() => Get<PlayerController>("Player").score >= score);
+	}
+
+	public void Play (Func<bool> done) {
 		var player = Get<PlayerController>("Player");
-		for (int frame = 0; player.score < score; frame++) {
+		for (int frame = 0; !done(); frame++) {
 			Assert.True(frame < 60 * 300 && player.gameObject.activeSelf, "the player was stopped at " + player.score);
 			var wall = Engine.objects.Where(o => o.activeInHierarchy && o.GetComponent<WallScript>() != null && o.transform.position.z > -0.5f)
 				.OrderBy(o => o.transform.position.z).FirstOrDefault();
