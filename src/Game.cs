@@ -166,7 +166,7 @@ public class Game : MonoBehaviour {
 		
 		for (int i = 0; i < 4; i++) {
 			var go = Instantiate (wall, initialPosition, wall.transform.rotation) as GameObject;
-			go.name = "Wall" + (i+4);
+			go.name = "Wall" + (i+5);
 			go.GetComponent<WallScript>().generateCounter = i+1;
 			go.GetComponent<WallScript>().GenerateWall();
 			go.transform.parent = wallHolder.transform;

@@ -57,7 +57,7 @@ public static class FB {
 		Answer(callback, IsLoggedIn ? Query(query, method, formData) : null, query);
 	}
 
-	public static void Feed (string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "") {
+	public static void Feed (string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "") {
 		Debug.Log("Facebook feed: " + linkName + " " + linkCaption + " " + linkDescription + " " + link);
 	}
 

@@ -161,6 +161,11 @@ public class GameTests {
 		s.Do("wait 0.2");
 		Assert.Null(Session.Find("Game"));
 		Assert.True(Session.Shown("Play"));
+
+		var quiet = Session.Run("Sound=0");
+		WaitForHit(quiet, 2);
+		Assert.DoesNotContain("Sound ", quiet.Printed);
+		Assert.DoesNotContain("Player plays", quiet.Printed);
 	}
 
 	[Fact]
