@@ -135,7 +135,7 @@ public class GameTests {
 		Assert.True(player.gameObject.activeSelf && hit.transform.position.z < z);
 		s.Do("wait 2.8");
 		Assert.Equal(0.39607844f, cube.color.r);
-		var flicker = Enumerable.Range(0, 55).Select(i => s.Do("wait 0.016") == "" ? cube.color.r : 0).Distinct();
+		var flicker = Enumerable.Range(0, 55).Select(i => { s.Do("wait 0.016"); return cube.color.r; }).Distinct();
 		Assert.Equal(2, flicker.Count());
 		s.Do("wait 0.2");
 		Assert.Equal(0.73333335f, cube.color.r);
