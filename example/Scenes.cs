@@ -30,7 +30,7 @@ public static class Scenes {
 		menu.Layout = Make("Layout", ui);
 		menu.Layout.AddComponent<TweenScale>();
 		menu.TiledBackround = Make("TiledBackground", ui);
-		menu.MainLayout = menu.MainMenuUI = Make("MainLayout", ui);
+		menu.MainLayout = Make("MainLayout", ui);
 		menu.MainMenuAnim = Tween("MainMenuAnim", menu.MainLayout);
 		menu.MainAnimIn = Tween("MainAnimIn", menu.MainLayout);
 		menu.SettingsbtnAnim = Tween("SettingsbtnAnim", menu.MainLayout);

@@ -12,12 +12,9 @@ public class FacebookTests {
 		return s;
 	}
 
-	// A run that ends at the first hit, on to the game-over screen.
+	// A run to its end, on to the game-over screen.
 	static void Die (Session s) {
-		var player = Session.Get<PlayerController>("Player");
-		player.GhostUsed = 1;
-		for (int i = 0; i < 6000 && player.gameObject.activeSelf; i++)
-			s.Do("wait 0.016");
+		s.WaitForHit(2);
 		s.Do("wait 1.1");
 	}
 

@@ -13,17 +13,10 @@ public class GameTests {
 		return Engine.objects.Where(o => o.transform.parent != null && o.transform.parent.parent == w.transform).Select(o => o.GetComponent<BoxCollider>()).ToArray();
 	}
 
-	// Lets the walls come without a turn until the player is hit (three in four walls don't fit).
-	static void WaitForHit (Session s, int hits) {
-		var player = Session.Get<PlayerController>("Player");
-		for (int i = 0; i < 6000 && player.gameObject.activeSelf && player.GhostUsed < hits; i++)
-			s.Do("wait 0.016");
-	}
-
 	[Fact]
 	public void J8_GameOverCostsALife () {
 		var s = Session.Run("newLife=1", "Life=10");
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		s.Do("wait 1.1", "quit");
 		Assert.Contains("Life=9", File.ReadAllText(s.prefs));
 	}
@@ -31,11 +24,11 @@ public class GameTests {
 	[Fact]
 	public void J9_EveryFourthStartShowsAnAdUntilClosed () {
 		var s = Session.Run("AdCounter=2");
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		s.Do("wait 1.1");
 		Assert.False(Session.Shown("Ads"));
 		s.Do("press Play", "wait 2");
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		s.Do("wait 1.1");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Single(Engine.objects, o => o.transform.parent == Session.Find("Ads").transform && o.activeInHierarchy);
@@ -125,7 +118,7 @@ public class GameTests {
 	public void J13_FirstHitIsAGhostAndTheNextEndsTheRun () {
 		var s = Session.Run();
 		var player = Session.Get<PlayerController>("Player");
-		WaitForHit(s, 1);
+		s.WaitForHit(1);
 		var hit = Walls().Where(w => w.gameObject.activeSelf).OrderBy(w => w.transform.position.z).First();
 		float z = hit.transform.position.z;
 		var cube = player.transform.Cast<Transform>().First().renderer.material;
@@ -140,14 +133,14 @@ public class GameTests {
 		s.Do("wait 0.2");
 		Assert.Equal(0.73333335f, cube.color.r);
 		Assert.All(Walls(), w => Assert.All(Boxes(w), b => Assert.True(b.enabled)));
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		Assert.False(player.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void J14_GameOverPostsShakesAndLoadsRestart () {
 		var s = Session.Run("HighScore=33");
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		var camera = Camera.main.transform.position;
 		s.Do("wait 0.1");
 		Assert.NotEqual(camera.x, Camera.main.transform.position.x);
@@ -163,7 +156,7 @@ public class GameTests {
 		Assert.True(Session.Shown("Play"));
 
 		var quiet = Session.Run("Sound=0");
-		WaitForHit(quiet, 2);
+		quiet.WaitForHit(2);
 		Assert.DoesNotContain("Sound ", quiet.Printed);
 		Assert.DoesNotContain("Player plays", quiet.Printed);
 	}
@@ -171,7 +164,7 @@ public class GameTests {
 	[Fact]
 	public void J15_GameOverScreenShowsScoresAndLeads () {
 		var s = Session.Run("HighScore=50");
-		WaitForHit(s, 2);
+		s.WaitForHit(2);
 		Assert.Contains("HighScore \"50\"", s.Do("wait 1.1", "look"));
 		Assert.False(Session.Shown("NewHighscore"));
 		s.Do("press Play", "wait 0.1");
@@ -179,7 +172,7 @@ public class GameTests {
 
 		var record = Session.Run();
 		record.PlayTo(1);
-		WaitForHit(record, 2);
+		record.WaitForHit(2);
 		record.Do("wait 1.1");
 		Assert.True(Session.Shown("NewHighscore"));
 		record.Do("press Home", "wait 0.9");

@@ -55,6 +55,14 @@ public class Session {
 		return new Session(null, graph, saved.Append("Tutorial=2").ToArray());
 	}
 
+	// Lets the walls come without a turn until the player is hit (three in four walls don't fit):
+	// hits 1 stops at the ghost, 2 at the end of the run.
+	public void WaitForHit (int hits) {
+		var player = Get<PlayerController>("Player");
+		for (int i = 0; i < 6000 && player.gameObject.activeSelf && player.GhostUsed < hits; i++)
+			Do("wait 0.016");
+	}
+
 	// Turns the cluster to each coming wall, as a player would, until the score is reached.
 	public void PlayTo (int score) {
 		Play(() => Get<PlayerController>("Player").score >= score);
