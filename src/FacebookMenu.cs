@@ -247,9 +247,9 @@ public class FacebookMenu : MonoBehaviour
         {
             Util.LogError(result.Error);
 
-           // On error this asks again with a friend limit of 100 instead of 5000, using the same
-           // callback.
-           FB.API("/me?fields=id,name,friends.limit(100).fields(name,id)", Facebook.HttpMethod.GET, APICallback);
+           // On error this asks once more with a friend limit of 100 instead of 5000; a second
+           // error is only logged.
+           FB.API("/me?fields=id,name,friends.limit(100).fields(name,id)", Facebook.HttpMethod.GET, r => { if (r.Error == null) APICallback(r); else Util.LogError(r.Error); });
             return;
         }
 
@@ -269,7 +269,8 @@ public class FacebookMenu : MonoBehaviour
         if (texture == null)
         {
             Util.LogError("Error loading user picture");
-            LoadPicture(Util.GetPictureURL((string)friends[1], 256, 256, "large"), MyPictureCallback);
+            if (friends != null && friends.Count > 1)
+                LoadPicture(Util.GetPictureURL((string)friends[1], 256, 256, "large"), friendTexture => GameStateManager.UserTexture = friendTexture);
             return;
         }
 		
@@ -299,8 +300,8 @@ public class FacebookMenu : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        // After any successful download, the tutorial is swapped for the logout button, reversing
-        // FacebookLogout's menu state.
+        // After the download, with or without a picture, the tutorial is swapped for the logout
+        // button, reversing FacebookLogout's menu state.
         callback(www.texture);
         Debug.Log("Picture Loaded");
         FacebookTutorial.SetActive(false);

@@ -102,7 +102,7 @@ public class Game : MonoBehaviour {
 		while (i <= 1.0f) {
 			i += step * Time.deltaTime;
 			MainMusic.audio.volume = Mathf.Lerp(start, end, i);
-			yield return new WaitForSeconds(step * Time.deltaTime);
+			yield return null;
 		}
 	}
 	public void DisplayScore(int s){

@@ -74,7 +74,7 @@ public class MainMenu : MonoBehaviour {
       float end = fadeType == Fade.In ? 1.0f : 0.0f;
       float i = 0.0f;
       // Example: timer 0.5 gives step 2, so at 60 fps i grows about 0.033 per frame and the fade
-      // ends after about 15 frames.
+      // ends after about 30 frames.
       float step = 1.0f / timer;
 
       // The loop runs until i passes 1, so the last Lerp call clamps the volume to end.
@@ -82,7 +82,7 @@ public class MainMenu : MonoBehaviour {
       {
          i += step * Time.deltaTime;
          MainMusic.audio.volume = Mathf.Lerp(start, end, i);
-         yield return new WaitForSeconds(step * Time.deltaTime);
+         yield return null;
       }
    }
 

@@ -184,13 +184,13 @@ public class PlayerController : MonoBehaviour {
 			if (canScore)
 			{
 				score++;
+				wallCounter++;
 			}
 			canScore = false;
 			
 
 			Invoke ("canScoreTrue",0.2f);
 
-			wallCounter++;
 			game.GetComponent<Game>().DisplayScore(score);
 			// Growth happens at scores 10, 25, 45, 70, 100 and 130; canchange blocks a second add
 			// until RotateCube finishes the current one.
@@ -367,8 +367,8 @@ public class PlayerController : MonoBehaviour {
 
 
 	/// <summary>
-	/// Spins the new cube about local y, 10 degrees per step; counter rises only while the rotation
-	/// quaternion's z is positive, and the spin stops when it passes 35.
+	/// Spins the new cube about local y, 10 degrees per step; counter rises only while its local
+	/// rotation quaternion's y is positive, and the spin stops when it passes 35.
 	/// </summary>
 	IEnumerator RotateCube (GameObject go)
 	{
@@ -383,7 +383,7 @@ public class PlayerController : MonoBehaviour {
 		while (true)
 		{
 			go.transform.Rotate(0,10,0);
-			if (go.transform.rotation.z > 0)
+			if (go.transform.localRotation.y > 0)
 			{
 				counter ++;
 			}

@@ -45,6 +45,12 @@ public class FacebookTests {
 		s.Do("press Home", "wait 1.2");
 		Assert.Contains("Already logged in", s.Printed);
 		Assert.Contains("Avatar <blank.png>", s.Do("press Facebook", "wait 0.6", "look"));
+
+		// A session that has expired: the failing profile is asked for again once, not forever.
+		FB.Logout();
+		Engine.objects.Find(o => o.GetComponent<FacebookMenu>() != null).SendMessage("OnLoggedIn");
+		s.Do("wait 0.1");
+		Assert.DoesNotContain("APICallback", s.Do("wait 0.2"));
 	}
 
 	[Fact]

@@ -97,6 +97,16 @@ public class GameTests {
 			Assert.True(Camera.main.transform.position.z < camera[i] && Camera.main.transform.position.z > camera[i] - 0.2f);
 			Assert.All(Boxes(Walls()[0]), c => Assert.True(c.enabled));
 		}
+
+		// A growth before the cluster was ever turned ends too, and taps turn it again.
+		var unturned = Session.Run();
+		player = Session.Get<PlayerController>("Player");
+		player.score = 9;
+		for (int i = 0; i < 600 && player.score < 10; i++)
+			unturned.Do("wait 0.016");
+		unturned.Do("wait 2");
+		Assert.Equal(3, player.playerList.Count);
+		Assert.False(player.adding);
 	}
 
 	[Fact]

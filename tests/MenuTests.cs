@@ -69,12 +69,15 @@ public class MenuTests {
 	[Fact]
 	public void J4_StartGameFadesMusicAndLoadsGameplay () {
 		var s = new Session();
-		s.Do("press StartGame", "wait 1");
+		s.Do("press StartGame", "wait 0.55");
 		Assert.True(Session.Shown("TiledBackground"));
 		Assert.True(Session.Get<AudioSource>("Music").volume < 0.01f);
+		s.Do("wait 0.45");
 		Assert.Null(Session.Find("Game"));
 		s.Do("wait 1.1");
 		Assert.NotNull(Session.Find("Game"));
+		s.Do("wait 0.4");
+		Assert.Equal(1, Session.Get<AudioSource>("Music").volume);
 	}
 
 	[Fact]
