@@ -107,6 +107,8 @@ public class GameTests {
 		unturned.Do("wait 2");
 		Assert.Equal(3, player.playerList.Count);
 		Assert.False(player.adding);
+		unturned.Do("tap", "wait 0.1");
+		Assert.Equal(90, player.currentAngle);
 	}
 
 	[Fact]
