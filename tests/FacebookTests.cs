@@ -31,7 +31,7 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J16_LoginReadsProfileFriendsAndPicture () {
+	public void LoginReadsProfileFriendsAndPicture () {
 		var s = LogIn();
 		Assert.Contains("Avatar <blank.png>", s.Do("look"));
 		Assert.Equal("Alex Player", GameStateManager.Username);
@@ -54,14 +54,14 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J16_MissingPictureAsksForAFriendsInstead () {
+	public void MissingPictureAsksForAFriendsInstead () {
 		var s = LogIn(12, "missing.png");
 		Assert.Contains("Error loading user picture", s.Printed);
 		Assert.Contains("Avatar <blank.png>", s.Do("look"));
 	}
 
 	[Fact]
-	public void J17_LogoutResetsTheMenu () {
+	public void LogoutResetsTheMenu () {
 		var s = LogIn();
 		s.Do("press FacebookLogoutCall");
 		Assert.True(Session.Shown("LogoutConfirm"));
@@ -81,7 +81,7 @@ public class FacebookTests {
 	[InlineData(20, 5, 20, false)]
 	[InlineData(12, 20, 20, true)]
 	[InlineData(12, 12, 12, true)]
-	public void J18_ScoreSyncKeepsTheHigherScore (int online, int local, int saved, bool posted) {
+	public void ScoreSyncKeepsTheHigherScore (int online, int local, int saved, bool posted) {
 		var s = LogIn(online, "blank.png", 7, "HighScore=" + local);
 		Assert.Contains("HighScore \"" + online + "\"", s.Do("look"));
 		Assert.Equal(posted, s.Printed.Contains("Posting local score"));
@@ -91,7 +91,7 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J18_J19_FriendsScoresSortedAndNamedOnWalls () {
+	public void FriendsScoresSortedAndNamedOnWalls () {
 		var s = LogIn();
 		s.Do("press StartGame", "wait 2.1");
 		Die(s);
@@ -104,7 +104,7 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J19_NoNameBelowFiveOrLoggedOut () {
+	public void NoNameBelowFiveOrLoggedOut () {
 		var below = LogIn(12, "blank.png", 6);
 		below.Do("press StartGame", "wait 2.1");
 		Die(below);
@@ -119,7 +119,7 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J20_ShareTheHighScore () {
+	public void ShareTheHighScore () {
 		var s = Session.FacebookGraph(12, "blank.png", 7, "HighScore=44");
 		s.Do("press StartGame", "wait 2.1");
 		Die(s);
@@ -129,7 +129,7 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void J14_GameOverPostsTheHighScoreWhenLoggedIn () {
+	public void GameOverPostsTheHighScoreWhenLoggedIn () {
 		var s = LogIn(50, "blank.png", 7, "HighScore=40");
 		s.Do("press StartGame", "wait 2.1");
 		Die(s);

@@ -14,7 +14,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J8_GameOverCostsALife () {
+	public void GameOverCostsALife () {
 		var s = Session.Run("newLife=1", "Life=10");
 		s.WaitForHit(2);
 		s.Do("wait 1.1", "quit");
@@ -22,7 +22,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J9_EveryFourthStartShowsAnAdUntilClosed () {
+	public void EveryFourthStartShowsAnAdUntilClosed () {
 		var s = Session.Run("AdCounter=2");
 		s.WaitForHit(2);
 		s.Do("wait 1.1");
@@ -39,7 +39,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J10_TutorialOnTheFirstTwoRuns () {
+	public void TutorialOnTheFirstTwoRuns () {
 		var s = new Session();
 		s.Do("press StartGame", "wait 2.1");
 		Assert.True(Session.Shown("Tutorial") && !Session.Shown("Player"));
@@ -68,7 +68,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J11_FittingTurnsPassAndScore () {
+	public void FittingTurnsPassAndScore () {
 		var s = Session.Run();
 		s.PlayTo(3);
 		Assert.Contains("Score \"3\"", s.Do("look"));
@@ -78,7 +78,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J12_GrowthAtEachSetScore () {
+	public void GrowthAtEachSetScore () {
 		var s = Session.Run();
 		var player = Session.Get<PlayerController>("Player");
 		var cubes = new[] { 3, 4, 5, 6, 7, 9 };
@@ -112,7 +112,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J12_SpeedUpEveryFiveWallsUntil75 () {
+	public void SpeedUpEveryFiveWallsUntil75 () {
 		var s = Session.Run();
 		var game = Session.Get<Game>("Game");
 		s.PlayTo(5);
@@ -127,7 +127,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J13_FirstHitIsAGhostAndTheNextEndsTheRun () {
+	public void FirstHitIsAGhostAndTheNextEndsTheRun () {
 		var s = Session.Run();
 		var player = Session.Get<PlayerController>("Player");
 		s.WaitForHit(1);
@@ -150,7 +150,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J14_GameOverPostsShakesAndLoadsRestart () {
+	public void GameOverPostsShakesAndLoadsRestart () {
 		var s = Session.Run("HighScore=33");
 		s.WaitForHit(2);
 		var camera = Camera.main.transform.position;
@@ -174,7 +174,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_GameOverScreenShowsScoresAndLeads () {
+	public void GameOverScreenShowsScoresAndLeads () {
 		var s = Session.Run("HighScore=50");
 		s.WaitForHit(2);
 		Assert.Contains("HighScore \"50\"", s.Do("wait 1.1", "look"));
@@ -194,7 +194,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J21_CoinRisesFacingTheCameraAndGoes () {
+	public void CoinRisesFacingTheCameraAndGoes () {
 		var s = Session.Run();
 		var coin = Session.Find("Coin").transform;
 		var camera = Camera.main.transform.position;
@@ -209,7 +209,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J22_SkydomeGrowsFiveUnitsASecond () {
+	public void SkydomeGrowsFiveUnitsASecond () {
 		var s = Session.Run();
 		float scale = Session.Find("Skydome").transform.localScale.x;
 		s.Do("wait 2");

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests {
 
 	[Fact]
-	public void J1_MenuOpensWithSavedScoreAndFirstLaunchGrants () {
+	public void MenuOpensWithSavedScoreAndFirstLaunchGrants () {
 		var first = new Session();
 		Assert.Contains("HighScore \"0\"", first.Do("look"));
 		Assert.Contains("Flurry session started", first.Printed);
@@ -24,7 +24,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J2_PanelsShowAfterTheirDelaysAndBackUndoesThem () {
+	public void PanelsShowAfterTheirDelaysAndBackUndoesThem () {
 		var s = new Session();
 		s.Do("press Settings", "wait 0.1");
 		Assert.False(Session.Shown("SettingsUI"));
@@ -51,7 +51,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J3_SoundSwitchIsKeptAndMusicFollows () {
+	public void SoundSwitchIsKeptAndMusicFollows () {
 		var s = new Session();
 		s.Do("press Settings", "wait 0.3", "press SoundButtonCall", "wait 0.1");
 		Assert.Equal("soundoff", Session.Get<UISprite>("SoundButtonCall").spriteName);
@@ -67,7 +67,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J4_StartGameFadesMusicAndLoadsGameplay () {
+	public void StartGameFadesMusicAndLoadsGameplay () {
 		var s = new Session();
 		s.Do("press StartGame", "wait 0.55");
 		Assert.True(Session.Shown("TiledBackground"));
@@ -81,7 +81,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J5_EscapeShowsExitAndExitQuits () {
+	public void EscapeShowsExitAndExitQuits () {
 		var s = new Session();
 		Assert.Contains("No button ExitGame", s.Do("press ExitGame"));
 		Assert.True(s.running);
@@ -93,14 +93,14 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J6_ResetTokensGivesFortyAgain () {
+	public void ResetTokensGivesFortyAgain () {
 		var s = new Session(null, null, "tokenIsSet=1", "Tokens=2");
 		s.Do("press Settings", "wait 0.3", "press ResetTokens", "quit");
 		Assert.Contains("Tokens=40", File.ReadAllText(s.prefs));
 	}
 
 	[Fact]
-	public void J7_AnalyticsSessionFollowsPauseResumeAndQuit () {
+	public void AnalyticsSessionFollowsPauseResumeAndQuit () {
 		var s = new Session();
 		Assert.Equal("Flurry session ended\n", s.Do("pause"));
 		Assert.Equal("Flurry session started\n", s.Do("resume"));
@@ -108,7 +108,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J8_HundredLivesOnFirstLaunchOnly () {
+	public void HundredLivesOnFirstLaunchOnly () {
 		var s = new Session();
 		Assert.Contains("Life \"100\"", s.Do("look"));
 		s.Do("quit");
