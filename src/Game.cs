@@ -29,7 +29,7 @@ public class Game : MonoBehaviour {
 	public List<GameObject>tutWalls;
 	int tutorialCounter;
 	public Animator ScoreAnimator;
-	int worldCounter;
+	int worldChoice;
 	object friend;
 	public bool wallHit;
 	float shake_intensity;
@@ -257,8 +257,8 @@ public class Game : MonoBehaviour {
 		// is cleared and the logo hidden.
 		if (friend != null && FB.IsLoggedIn) {
 			var friend_dict = (Dictionary<string, object>)friend;
-			var deserialized = (Dictionary<string, object>)friend_dict ["user"]; 
-			var name = (string)deserialized ["name"]+"\n";
+			var user = (Dictionary<string, object>)friend_dict ["user"]; 
+			var name = (string)user ["name"]+"\n";
 			currentWall.GetComponent<WallScript>().facebook.text = name;
 			currentWall.GetComponent<WallScript>().logo.enabled = true;
 		}
@@ -273,8 +273,8 @@ public class Game : MonoBehaviour {
 	/// hiding after 2.5 seconds.
 	/// </summary>
 	public void StartInactiveWorld(){
-		worldCounter = Random.Range(0,worldList.Count);
-		if (worldList [worldCounter].activeSelf) {
+		worldChoice = Random.Range(0,worldList.Count);
+		if (worldList [worldChoice].activeSelf) {
 			
 			StartInactiveWorld ();
 		} 
@@ -282,23 +282,23 @@ public class Game : MonoBehaviour {
 			foreach (GameObject world in worldList){
 				StartCoroutine("DeactivateWorld", world);
 			}
-			worldList [worldCounter].SetActive (true);
+			worldList [worldChoice].SetActive (true);
 			foreach(GameObject go in playBoxList){
 				go.SetActive(false);
 				// Only the PlayBox whose colour matches the active world's name stays on.
-				if(worldList[worldCounter].name == "World_Blue" && go.name == "PlayBox_Blue"){
+				if(worldList[worldChoice].name == "World_Blue" && go.name == "PlayBox_Blue"){
 					go.SetActive(true);
 				}
-				if(worldList[worldCounter].name == "World_Green" && go.name == "PlayBox_Green"){
+				if(worldList[worldChoice].name == "World_Green" && go.name == "PlayBox_Green"){
 					go.SetActive(true);
 				}
-				if(worldList[worldCounter].name == "World_Red" && go.name == "PlayBox_Red"){
+				if(worldList[worldChoice].name == "World_Red" && go.name == "PlayBox_Red"){
 					go.SetActive(true);
 				}
-				if(worldList[worldCounter].name == "World_Orange" && go.name == "PlayBox_Orange"){
+				if(worldList[worldChoice].name == "World_Orange" && go.name == "PlayBox_Orange"){
 					go.SetActive(true);
 				}
-				if(worldList[worldCounter].name == "World_Purple" && go.name == "PlayBox_Purple"){
+				if(worldList[worldChoice].name == "World_Purple" && go.name == "PlayBox_Purple"){
 					go.SetActive(true);
 				}
 			}
@@ -310,7 +310,7 @@ public class Game : MonoBehaviour {
 	IEnumerator DeactivateWorld(GameObject go){
 		yield return new WaitForSeconds (2.5f);
 		go.SetActive (false);
-		worldList [worldCounter].SetActive (true);
+		worldList [worldChoice].SetActive (true);
 	}
 
 	public void AddLevel(){

@@ -33,11 +33,11 @@ public class GetFriends : MonoBehaviour {
 		}
 		
 		scores = new List<object>();
-		var resultDict  = Util.DeserializeScores(result.Text);
-		foreach (object obj in resultDict){
+		var scoresList  = Util.DeserializeScores(result.Text);
+		foreach (object obj in scoresList){
 			var score_entry = (Dictionary<string,object>)obj;
-			var deserialized = (Dictionary<string, object>)score_entry ["user"]; 
-			var id = (string)deserialized ["id"];
+			var user = (Dictionary<string, object>)score_entry ["user"]; 
+			var id = (string)user ["id"];
 			// The player's own entry has its score rewritten as an integer string.
 			if(string.Equals(id, FB.UserId)){
 				int score = getScoreFromEntry(score_entry);

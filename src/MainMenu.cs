@@ -105,9 +105,9 @@ public class MainMenu : MonoBehaviour {
    /// Ends the analytics session when the app is backgrounded and opens a new one when it resumes,
    /// so time spent paused is not counted.
    /// </summary>
-   public void OnApplicationPause(bool ppause)
+   public void OnApplicationPause(bool pauseStatus)
    {
-      if (ppause)
+      if (pauseStatus)
       {
          FlurryAgent.Instance.onEndSession();
       }

@@ -274,13 +274,13 @@ public class PlayerController : MonoBehaviour {
 
 			// The world position given here is overwritten by the local position once the cube is
 			// parented.
-			var bullet = Instantiate(cube, new Vector3(0.36f, 0.71f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(0.4f, 0.4f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			playerList.Add(bullet);
-			StartCoroutine("RotateCube", bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, 0.71f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(0.4f, 0.4f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			playerList.Add(newCube);
+			StartCoroutine("RotateCube", newCube);
 			StartCoroutine("ChangeCam");
 
 		}
@@ -288,69 +288,69 @@ public class PlayerController : MonoBehaviour {
 		else if (playerList.Count == 3)
 		{
 			game.GetComponent<Game>().StartCoroutine("SafeZone");
-			var bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(0.4f, 0.8f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			StartCoroutine("RotateCube", bullet);
-			playerList.Add(bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(0.4f, 0.8f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			StartCoroutine("RotateCube", newCube);
+			playerList.Add(newCube);
 		}
 
 		else if (playerList.Count == 4)
 		{
 			game.GetComponent<Game>().StartCoroutine("SafeZone");
-			var bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(0f, 0.8f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			StartCoroutine("RotateCube", bullet);
-			playerList.Add(bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			StartCoroutine("RotateCube", newCube);
+			playerList.Add(newCube);
 		}
 
 		else if (playerList.Count == 5)
 		{
 			game.GetComponent<Game>().StartCoroutine("SafeZone");
-			var bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(0.8f, 0.4f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			playerList.Add(bullet);
-			StartCoroutine("RotateCube", bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(0.8f, 0.4f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			playerList.Add(newCube);
+			StartCoroutine("RotateCube", newCube);
 			StartCoroutine("ChangeCam");
 		}
 
 		else if (playerList.Count == 6)
 		{
 			game.GetComponent<Game>().StartCoroutine("SafeZone");
-			var bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(-0.4f, 0.4f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			StartCoroutine("RotateCube", bullet);
-			playerList.Add(bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(-0.4f, 0.4f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			StartCoroutine("RotateCube", newCube);
+			playerList.Add(newCube);
 		}
 		else if (playerList.Count == 7)
 		{
 			game.GetComponent<Game>().StartCoroutine("SafeZone");
-			var bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(-0.8f, 0f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			StartCoroutine("RotateCube", bullet);
-			playerList.Add(bullet);
+			var newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(-0.8f, 0f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			StartCoroutine("RotateCube", newCube);
+			playerList.Add(newCube);
 
-			bullet = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
-			bullet.transform.parent = this.transform;
-			bullet.transform.localPosition = new Vector3(-0.8f, 0.8f, 0f);
-			bullet.transform.localScale = new Vector3(1F, 1F, 1F);
-			bullet.transform.localRotation = Quaternion.identity;
-			playerList.Add(bullet);
-			StartCoroutine("RotateCube", bullet);
+			newCube = Instantiate(cube, new Vector3(0.36f, -0.01000017f, -7), Quaternion.identity) as GameObject;
+			newCube.transform.parent = this.transform;
+			newCube.transform.localPosition = new Vector3(-0.8f, 0.8f, 0f);
+			newCube.transform.localScale = new Vector3(1F, 1F, 1F);
+			newCube.transform.localRotation = Quaternion.identity;
+			playerList.Add(newCube);
+			StartCoroutine("RotateCube", newCube);
 			StartCoroutine("ChangeCam");
 		}
 
