@@ -32,7 +32,7 @@ public class CubeScript : MonoBehaviour {
 		if (adding == false) {
 			while (canRotate) {
 				transform.Rotate(0, 0, -rotationSpeed);
-				currentAngle += 15;
+				currentAngle += rotationSpeed;
 				if (currentAngle == 90) {
 					canRotate = false;
 					yield break;

@@ -50,8 +50,7 @@ public class Game : MonoBehaviour {
 		shake_decay = .005f;
 		camera_originalPosition = Camera.main.transform.position;
 		camera_originalRotation = Camera.main.transform.rotation;
-		// The local array holds exactly 5000 entries, so this count must match its size.
-		for(int i = 0; i<5000; i ++){
+		for(int i = 0; i<sortedScores.Length; i ++){
 			sortedScores[i] = myGameManager.sortedScores[i];
 		}
 		ScoreAnimator = Score.gameObject.GetComponent<Animator> ();

@@ -74,7 +74,7 @@ public class PlayerController : MonoBehaviour {
 				transform.Rotate(0, 0, rotationSpeed);
 				// The stop checks need currentAngle to stay a multiple of 30; it wraps to 0 at
 				// 360.
-				currentAngle +=30;
+				currentAngle +=rotationSpeed;
 				if (currentAngle == 90)
 				{
 					canRotate = false;
