@@ -18,7 +18,7 @@ public class FacebookMenu : MonoBehaviour
     private static List<object> myScore;
     private static Dictionary<string, string> profile = null;
 	
-    #region faecebook members     
+    #region facebook members     
     public UITexture UserTexture;
     public UITexture FriendTexture;
     public GameObject LoginPage;

@@ -58,9 +58,9 @@ public class MainMenu : MonoBehaviour {
       MainAnimIn.GetComponentInChildren<TweenPosition>().enabled = true;
       MainLayout.SetActive(true);
 		FacebookUI.SetActive (false);
-      TiledBackround.gameObject.SetActive(false);
+      TiledBackround.SetActive(false);
 		CreditsUI.SetActive (false);
-		SettingsUI.gameObject.SetActive (false);
+		SettingsUI.SetActive (false);
 	}
 
 
@@ -152,7 +152,7 @@ public class MainMenu : MonoBehaviour {
    void StartGame()
    {
        StartCoroutine(FadeAudio(0.5f, Fade.Out));
-       TiledBackround.gameObject.SetActive(true);
+       TiledBackround.SetActive(true);
        Invoke("GameStarted",2);
    }
 

@@ -110,7 +110,7 @@ public class PlayerController : MonoBehaviour {
 		// lets the player survive; every hit after that ends the run.
 		if (n.gameObject.tag != "WallTrigger" && GhostPurchased == 1 && GhostUsed == 0)
 		{
-			GhostIcon.gameObject.GetComponent<UIPanel>().alpha = 0.3f;
+			GhostIcon.GetComponent<UIPanel>().alpha = 0.3f;
          GhostUsed =1;
          game.GetComponent<Game>().GhostModeOn();
 				// Resets the wall's velocity to its own speed along -z, keeping it moving after
